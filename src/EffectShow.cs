@@ -145,10 +145,12 @@ public class EffectShow : MonoBehaviour {
         animation.framesPerSecond = 24;
         animation.namePrefix = "Effect_Fire";
         TweenPosition move = TweenPosition.Begin(obj, 0.081f * _height, _obj);
+        move.eventReceiver = gameObject;
+        move.callWhenFinished = "FireEffectFinished";
         PlayEffectSound(effcetSound.fire);
     }
     /// <summary>
-    /// Called with the finished tweener; nothing in these files registers it as a tween callback.
+    /// Called with the finished tweener of the fire's move, set in ShowBirdFire.
     /// </summary>
     void FireEffectFinished(UITweener _tweener)
     {

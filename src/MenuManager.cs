@@ -46,6 +46,7 @@ public class MenuManager : MonoBehaviour {
     }
     void Back()
     {        
+        Time.timeScale = 1;
         Application.LoadLevel(0);       
     }
 }
