@@ -371,8 +371,8 @@ public class BirdsManager : MonoBehaviour {
 	
 	
 	/// <summary>
-	/// Drops each tile to the lowest empty cell in its column, if that is at least one level below
-	/// it.
+	/// Drops each tile, lowest first, to the lowest empty cell in its column, if that is at least one
+	/// level below it.
 	/// </summary>
 	bool SortOutBirds()
 	{
@@ -382,6 +382,7 @@ public class BirdsManager : MonoBehaviour {
 		{
 			li.Add(kv.Value);
 		}
+		li.Sort((a, b) => a.Index - b.Index);
 		
 		foreach( BirdItem bi in li)
 		{

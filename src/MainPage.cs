@@ -57,7 +57,7 @@ public class MainPage : MonoBehaviour {
         {
             if (quitShow == false)
             {
-                if (helpShow == true || topShow == true)
+                if (helpShow == true || topShow == true || adshow == true)
                 {
                     ResetPanel();
                 }
@@ -87,7 +87,7 @@ public class MainPage : MonoBehaviour {
     {
         if (topShow == false)
         {
-            if (helpShow == true || quitShow == true)
+            if (helpShow == true || quitShow == true || adshow == true)
             {
                 ResetPanel();
             }
@@ -103,7 +103,7 @@ public class MainPage : MonoBehaviour {
     {
         if (helpShow == false)
         {
-            if (topShow == true || quitShow == true)
+            if (topShow == true || quitShow == true || adshow == true)
             {
                 ResetPanel();
             }
@@ -119,7 +119,7 @@ public class MainPage : MonoBehaviour {
     {
         if (adshow == false)
         {
-            if (topShow == true || quitShow == true)
+            if (topShow == true || helpShow == true || quitShow == true)
             {
                 ResetPanel();
             }
