@@ -43,13 +43,23 @@ static class Play
         return Find(label).GetComponent<UILabel>().text;
     }
 
-    /// <summary>A new game, run until it is playing.</summary>
+    /// <summary>A new game from the menu's Play, run until it is playing.</summary>
     public static GameManager Game(bool keepPrefs = false)
     {
-        Load(2, keepPrefs);
+        Load(0, keepPrefs);
+        Scenes.Click("Button Play");
+        Frames(3);
+        AudioSource.started.Clear();
         GameManager game = Object.FindObjectOfType<GameManager>();
         for (int i = 0; i < 100 && game.GameState != GameState.Playing; i++) Run(0.1f);
         return game;
+    }
+
+    /// <summary>The cell of the board's one power tile, or -1.</summary>
+    public static int Power(GameManager game)
+    {
+        foreach (BirdItem bird in Cells(game).Values) if (bird.BirdMaker > BirdsMaker.Timer) return bird.Index;
+        return -1;
     }
 
     /// <summary>The board's live tiles by cell: level * 6 + column.</summary>
