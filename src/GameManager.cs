@@ -107,13 +107,12 @@ public class GameManager : MonoBehaviour {
                 m_TimeManager.AddTime(45f);
                 m_ScoreItem.Level++;
 
-                // GameLevel drives difficulty, so the first cleared level, where it is 1, uses one
-                // bird type and gets easier.
+                // GameLevel drives difficulty: each new level brings as many or more bird types.
                 GameLevel++;
 
                 if (GameLevel == 1)
                 {
-                    BirdTypeCount = 1;   
+                    BirdTypeCount = 3;   
                 }
                 if (GameLevel >= 2 && GameLevel <= 5)
                 {

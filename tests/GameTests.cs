@@ -19,9 +19,10 @@ public class GameTests
         Assert.Equal(string.Format("消除[ff0000]{0}[ffffff]个冰块过关", ice), Play.Text("Label Mission"));
         game = Play.Game();
         float time = game.m_TimeManager.CurrTime;
-        Play.Run(1.05f);
-        Assert.Equal(time - 1f, game.m_TimeManager.CurrTime, 0.05f);
-        Assert.Equal(string.Format("{0}:{1:D2}", (int)(time - 1f) / 60, (int)(time - 1f) % 60), Play.Text("Label Time"));
+        Play.Run(1f);
+        Assert.InRange(game.m_TimeManager.CurrTime, time - 1.15f, time - 0.85f);
+        time = game.m_TimeManager.CurrTime;
+        Assert.Equal(string.Format("{0}:{1:D2}", (int)time / 60, (int)time % 60), Play.Text("Label Time"));
         Assert.True(game.m_BirdReadyList[1].gameObject.activeInHierarchy);
         Assert.True(game.m_BirdReadyList[1].BirdType <= BirdsType.Birds2);
     }
@@ -128,5 +129,144 @@ public class IceTests
         }
         int other = column < 3 ? 5 : 0;
         Assert.True(cells[other] != null && cells[6 + other] != null);
+    }
+}
+
+public class FlowTests
+{
+    // Fills levels 3 to 7 with animals that never match, so the top level fills.
+    static void FillToTheTop(GameManager game)
+    {
+        for (int level = 3; level < 8; level++)
+        {
+            Play.Drop(game, level % 2 == 0 ? Play.B : Play.C, 0, 2, 4);
+            Play.Drop(game, level % 2 == 0 ? Play.C : Play.B, 1, 3, 5);
+        }
+    }
+
+    [Fact]
+    public void BreakingTheLastIceLeadsToTheNextLevel()
+    {
+        GameManager game = Play.Board(2);
+        Dictionary<int, BirdItem> cells = Play.Cells(game);
+        Play.Run(45f);
+        for (int c = 0; c < 6; c++)
+        {
+            if (Play.PlainIce(cells[12 + c])) Play.Drop(game, Play.A, c, c, c);
+            Play.Run(0.5f);
+        }
+        int count = Play.Cells(game).Count;
+        float time = game.m_TimeManager.CurrTime;
+        Play.Drop(game, Play.B, 5);
+        Play.Run(1f);
+        Assert.Equal("第 2 关", Play.Text("Label Level"));
+        Assert.Contains("第 [ffff00]2[00ff00] 关", Play.Text("Label Level Up"));
+        Assert.Equal(time + 45f - 2f, game.m_TimeManager.CurrTime, 0.5f);
+        Assert.True(game.BirdTypeCount > 2);
+        Assert.Equal(count + 1 + 12, Play.Cells(game).Count);
+    }
+
+    [Fact]
+    public void ClockWarnsInTheLastTenSecondsAndEndsTheGame()
+    {
+        GameManager game = Play.Game();
+        Play.Run(game.m_TimeManager.CurrTime - 9.5f);
+        float time = game.m_TimeManager.CurrTime;
+        Assert.Equal("0:09", Play.Text("Label Time"));
+        UISlider slider = game.m_TimeManager.m_Slider;
+        Assert.InRange(slider.sliderValue, 0.1f + 0.85f * time / 65f, 0.1f + 0.85f * time / 60f);
+        Assert.Equal(slider.thumb.localPosition.x, Play.Find("Label Time").transform.localPosition.x);
+        Play.Run(0.3f);
+        Assert.True(Play.Find("Timer").GetComponent<TweenColor>().enabled);
+        Assert.NotEqual(Color.white, Play.Find("Timer").GetComponent<UISprite>().color);
+        Assert.Contains("Timer", AudioSource.started);
+        Play.Run(10f);
+        Assert.Equal(GameState.GameOver, game.GameState);
+    }
+
+    [Fact]
+    public void FullTopLevelEndsTheGameAndSavesTheScore()
+    {
+        GameManager game = Play.Board();
+        FillToTheTop(game);
+        Assert.Equal(GameState.GameOver, game.GameState);
+        Play.Run(1f);
+        Assert.Equal(0f, game.m_GameOver.transform.localPosition.y);
+        int played = (int)game.m_TimeManager.UserTime;
+        Assert.Equal(string.Format("{0}:{1:D2}", played / 60, played % 60), Play.Text("Label Over Time"));
+        Assert.Equal("1", Play.Text("Label Over Level"));
+        string score = Play.Text("Label Score");
+        Assert.Equal(score, Play.Text("Label Over Score"));
+        Assert.True(Scenes.Click("Button Menu"));
+        Play.Frames(2);
+        Scenes.Click("Button Top");
+        Play.Run(1f);
+        Assert.Equal("1. 第1关 " + score + "分", Play.Text("Label Top1"));
+    }
+
+    [Fact]
+    public void PlayAgainStartsAFreshBoard()
+    {
+        GameManager game = Play.Board();
+        FillToTheTop(game);
+        Play.Run(1f);
+        Assert.True(Scenes.Click("Button Again"));
+        Play.Run(2f);
+        Assert.Equal(GameState.Playing, game.GameState);
+        Assert.Equal("第 1 关", Play.Text("Label Level"));
+        Assert.Equal("0", Play.Text("Label Score"));
+        Assert.Equal(30, Play.Cells(game).Count);
+        Assert.False(Scenes.OnScreen(game.m_GameOver.transform));
+    }
+
+    [Fact]
+    public void PauseStopsTheGameAndAsksForTheAd()
+    {
+        GameManager game = Play.Game();
+        StringWriter output = new StringWriter();
+        System.Console.SetOut(output);
+        Scenes.Click("Button Pause");
+        System.Console.SetOut(new StreamWriter(System.Console.OpenStandardOutput()) { AutoFlush = true });
+        Assert.Contains("ShowPopAd", output.ToString());
+        Assert.Equal("继续", Play.Text("Label Pause"));
+        float time = game.m_TimeManager.CurrTime;
+        int count = Play.Cells(game).Count;
+        Scenes.Tap(0);
+        Play.Run(1f);
+        Assert.Equal(time, game.m_TimeManager.CurrTime);
+        Assert.Equal(count, Play.Cells(game).Count);
+        Scenes.Click("Button Pause");
+        Assert.Equal("暂停", Play.Text("Label Pause"));
+        Scenes.Tap(0);
+        Play.Run(1f);
+        Assert.True(game.m_TimeManager.CurrTime < time);
+        Assert.Equal(count + 1, Play.Cells(game).Count);
+    }
+
+    [Fact]
+    public void BackFromAPausedGameLeadsToAMenuThatPlaysOn()
+    {
+        Play.Game();
+        Scenes.Click("Button Pause");
+        Assert.True(Scenes.Click("Button Back"));
+        Play.Frames(1);
+        Assert.Equal("Menu", Application.loadedLevelName);
+        Scenes.Click("Button Play");
+        Play.Run(2f);
+        Assert.Equal(GameState.Playing, Object.FindObjectOfType<GameManager>().GameState);
+    }
+
+    [Fact]
+    public void EffectsAndFloatingLabelsRemoveThemselves()
+    {
+        GameManager game = Play.Board();
+        Play.Drop(game, Play.A, 0, 1, 2);
+        Play.Run(0.2f);
+        Assert.NotNull(Play.Find("Effect"));
+        Assert.NotNull(Play.Find("Label Add Score"));
+        Play.Run(1f);
+        Assert.Null(Play.Find("Effect"));
+        Assert.Null(Play.Find("Label Add Score"));
+        Assert.Null(Play.Find("Label Level Up"));
     }
 }

@@ -12,10 +12,10 @@ static class Play
     public const BirdsType A = BirdsType.Birds5, B = BirdsType.Birds6, C = BirdsType.Birds7;
 
     /// <summary>Loads a scene; the saved settings start empty unless keepPrefs.</summary>
-    public static void Load(int scene, bool keepPrefs = false)
+    public static void Load(int scene, bool keepPrefs = false, int seed = 7)
     {
         if (!keepPrefs) PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "prefs-" + System.Guid.NewGuid());
-        UnityEngine.Random.InitState(7);
+        UnityEngine.Random.InitState(seed);
         Time.timeScale = 1f;
         Scenes.Register();
         Application.LoadLevel(scene);
@@ -44,9 +44,9 @@ static class Play
     }
 
     /// <summary>A new game from the menu's Play, run until it is playing.</summary>
-    public static GameManager Game(bool keepPrefs = false)
+    public static GameManager Game(bool keepPrefs = false, int seed = 7)
     {
-        Load(0, keepPrefs);
+        Load(0, keepPrefs, seed);
         Scenes.Click("Button Play");
         Frames(3);
         AudioSource.started.Clear();
@@ -87,14 +87,15 @@ static class Play
     }
 
     /// <summary>
-    /// A playing board of full rows (three unless said) from the game's own AddBirdsOnBottom,
-    /// none above, with 1 to maxIce plain ice above level 1 and the cell test true.
+    /// A playing board on level 1 of full rows (three unless said) from the game's own
+    /// AddBirdsOnBottom, none above, with 1 to maxIce plain ice above level 1 and the cell test true.
     /// </summary>
     public static GameManager Board(int maxIce = 30, System.Func<Dictionary<int, BirdItem>, bool> test = null, int rows = 3)
     {
         GameManager game = Game();
         for (int i = 0; i < 400; i++)
         {
+            if (game.m_ScoreItem.Level != 1) game = Game(false, i);
             game.m_BirdsManager.ClearItems();
             game.m_BirdsManager.AddBirdsOnBottom(rows);
             Run(1.5f);
