@@ -197,6 +197,7 @@ public class FlowTests
         Assert.Equal("1", Play.Text("Label Over Level"));
         string score = Play.Text("Label Score");
         Assert.Equal(score, Play.Text("Label Over Score"));
+        Assert.Equal("1," + score, PlayerPrefs.GetString("top1", ""));
         Assert.True(Scenes.Click("Button Menu"));
         Play.Frames(2);
         Scenes.Click("Button Top");

@@ -61,10 +61,11 @@ public class RuleTests
     [Fact]
     public void LightningClearsItsLevelAndColumn()
     {
-        GameManager game = Play.Board();
+        GameManager game = Play.Board(test: cells => cells[2 * 6 + 2].BirdType != BirdsType.BirdsIce);
         Play.Group(game, 6);
         Play.Run(0.6f);
         int lightning = Play.Power(game);
+        Assert.NotEqual(lightning / 6, lightning % 6);
         Dictionary<int, BirdItem> before = Trigger(game, lightning);
         foreach (KeyValuePair<int, BirdItem> cell in before)
         {
@@ -89,12 +90,17 @@ public class RuleTests
     public void TwoPendingGroupsThatShareACellClearAsOne()
     {
         GameManager game = Play.Board();
-        Play.Drop(game, Play.B, 3);
         Play.Drop(game, Play.A, 0, 1);
         game.m_BirdReadyList[0].SetType(Play.A);
         Scenes.Tap(2);
         Play.Run(0.4f);
-        Play.Drop(game, Play.A, 2, 2);
+        for (int i = 0; i < 2; i++)
+        {
+            game.m_BirdReadyList[0].SetType(Play.A);
+            Scenes.Tap(2);
+        }
+        // The first group clears 1.05 s after its tap, the second would 0.3 s later.
+        Play.Run(0.75f);
         Assert.Equal(BirdsMaker.Fire, Play.Cells(game)[Play.Power(game)].BirdMaker);
     }
 
