@@ -175,10 +175,10 @@ public class FlowTests
         Assert.Equal("0:09", Play.Text("Label Time"));
         UISlider slider = game.m_TimeManager.m_Slider;
         Assert.InRange(slider.sliderValue, 0.1f + 0.85f * time / 65f, 0.1f + 0.85f * time / 60f);
-        Assert.Equal(slider.thumb.localPosition.x, Play.Find("Label Time").transform.localPosition.x);
+        Assert.Equal(slider.thumb.localPosition.x, GameObject.Find("Label Time").transform.localPosition.x);
         Play.Run(0.3f);
-        Assert.True(Play.Find("Timer").GetComponent<TweenColor>().enabled);
-        Assert.NotEqual(Color.white, Play.Find("Timer").GetComponent<UISprite>().color);
+        Assert.True(GameObject.Find("Timer").GetComponent<TweenColor>().enabled);
+        Assert.NotEqual(Color.white, GameObject.Find("Timer").GetComponent<UISprite>().color);
         Assert.Contains("Timer", AudioSource.started);
         Play.Run(10f);
         Assert.Equal(GameState.GameOver, game.GameState);
@@ -263,11 +263,11 @@ public class FlowTests
         GameManager game = Play.Board();
         Play.Drop(game, Play.A, 0, 1, 2);
         Play.Run(0.2f);
-        Assert.NotNull(Play.Find("Effect"));
-        Assert.NotNull(Play.Find("Label Add Score"));
+        Assert.NotNull(GameObject.Find("Effect"));
+        Assert.NotNull(GameObject.Find("Label Add Score"));
         Play.Run(1f);
-        Assert.Null(Play.Find("Effect"));
-        Assert.Null(Play.Find("Label Add Score"));
-        Assert.Null(Play.Find("Label Level Up"));
+        Assert.Null(GameObject.Find("Effect"));
+        Assert.Null(GameObject.Find("Label Add Score"));
+        Assert.Null(GameObject.Find("Label Level Up"));
     }
 }

@@ -6,7 +6,7 @@ public class MenuTests
 {
     static Vector3 At(string name)
     {
-        return Play.Find(name).transform.localPosition;
+        return GameObject.Find(name).transform.localPosition;
     }
 
     [Fact]
@@ -16,7 +16,7 @@ public class MenuTests
         Assert.True(Scenes.Click("Button Top"));
         Play.Run(1f);
         Assert.Equal(-50f, At("topPanel").y);
-        Assert.False(Play.Find("Button Play").GetComponent<BoxCollider>().enabled);
+        Assert.False(GameObject.Find("Button Play").GetComponent<BoxCollider>().enabled);
         Scenes.Click("Button Help");
         Play.Run(1f);
         Assert.Equal(-1000f, At("topPanel").y);
@@ -25,7 +25,7 @@ public class MenuTests
         Play.Run(1f);
         Assert.Equal(-1000f, At("helpPanel").x);
         Assert.Equal(0f, At("AdPanel").x);
-        Assert.True(Play.Find("Button Play").GetComponent<BoxCollider>().enabled);
+        Assert.True(GameObject.Find("Button Play").GetComponent<BoxCollider>().enabled);
         Scenes.Click("Button Ad");
         Play.Run(1f);
         Assert.Equal(1000f, At("AdPanel").x);
@@ -75,18 +75,18 @@ public class MenuTests
         Play.Load(0);
         Scenes.Click("Button Audio");
         Play.Frames(1);
-        Assert.Equal(Color.red, Play.Find("Button Audio").GetComponent<UISprite>().color);
-        Assert.False(Play.Find("MainPage").GetComponent<AudioSource>().enabled);
+        Assert.Equal(Color.red, GameObject.Find("Button Audio").GetComponent<UISprite>().color);
+        Assert.False(GameObject.Find("MainPage").GetComponent<AudioSource>().enabled);
         PlayerPrefs.FilePath = PlayerPrefs.FilePath;
         GameManager game = Play.Game(true);
         Play.Drop(game, Play.A, 0, 1, 2);
         Play.Run(1f);
         Assert.Empty(AudioSource.started);
         Play.Load(0, true);
-        Assert.Equal(Color.red, Play.Find("Button Audio").GetComponent<UISprite>().color);
+        Assert.Equal(Color.red, GameObject.Find("Button Audio").GetComponent<UISprite>().color);
         Scenes.Click("Button Audio");
         Play.Frames(1);
-        Assert.Equal(Color.white, Play.Find("Button Audio").GetComponent<UISprite>().color);
+        Assert.Equal(Color.white, GameObject.Find("Button Audio").GetComponent<UISprite>().color);
         Assert.Contains("MainPage", AudioSource.started);
     }
 

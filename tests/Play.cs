@@ -33,14 +33,9 @@ static class Play
         Frames((int)System.Math.Round(seconds * 30f));
     }
 
-    public static GameObject Find(string name)
-    {
-        return GameObject.Find(name);
-    }
-
     public static string Text(string label)
     {
-        return Find(label).GetComponent<UILabel>().text;
+        return GameObject.Find(label).GetComponent<UILabel>().text;
     }
 
     /// <summary>A new game from the menu's Play, run until it is playing.</summary>

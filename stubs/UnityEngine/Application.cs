@@ -22,7 +22,7 @@ namespace UnityEngine
         internal static int frame;
         static List<string> s_SceneNames = new List<string>();
         static Dictionary<string, Action> s_Scenes = new Dictionary<string, Action>();
-        static Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
+        static Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
         static string s_PendingLevel;
 
         public static int loadedLevel { get; private set; }
@@ -144,7 +144,7 @@ namespace UnityEngine
         /// <summary>Calls a method by name, whatever its access, with the value if it takes one.</summary>
         internal static object Call(object target, string methodName, object value)
         {
-            string key = target.GetType().FullName + "." + methodName;
+            (Type, string) key = (target.GetType(), methodName);
             MethodInfo m;
             if (!s_Methods.TryGetValue(key, out m))
             {

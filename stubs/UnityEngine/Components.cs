@@ -33,7 +33,7 @@ namespace UnityEngine
 
         public void PlayDelayed(float delay)
         {
-            started.Add(gameObject.name);
+            Play();
         }
 
         internal override void OnEnabled()

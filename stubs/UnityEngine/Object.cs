@@ -53,7 +53,7 @@ namespace UnityEngine
             GameObject source = original as GameObject;
             if ((object)source == null) source = ((Component)original).gameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
-            GameObject copy = CopyTree(source, null, map);
+            CopyTree(source, null, map);
             foreach (Object o in map.Values)
             {
                 if (o is Component && !(o is Transform)) Relink(o, map);
@@ -61,7 +61,7 @@ namespace UnityEngine
             return map[original];
         }
 
-        static GameObject CopyTree(GameObject source, Transform parent, Dictionary<Object, Object> map)
+        static void CopyTree(GameObject source, Transform parent, Dictionary<Object, Object> map)
         {
             GameObject copy = new GameObject(source.name);
             copy.SetActive(source.activeSelf);
@@ -83,7 +83,6 @@ namespace UnityEngine
             {
                 CopyTree(child.gameObject, copy.transform, map);
             }
-            return copy;
         }
 
         static void Relink(Object o, Dictionary<Object, Object> map)
@@ -114,7 +113,7 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
 
-        internal override bool IsGone { get { return destroyed || gameObject.destroyed; } }
+        internal override bool IsGone { get { return gameObject.destroyed; } }
 
         public Transform transform { get { return gameObject.transform; } }
 
