@@ -144,6 +144,8 @@ public class BirdItem : MonoBehaviour
 		// The label is cleared first so that a tile dropping back to level 1 stops showing its old
 		// level.
 		m_LabelTest.text = string.Empty;
+		// A marker tile keeps one animation, so a second marker reuses it instead of adding another.
+		UISpriteAnimation anim = m_SpriteMaker.GetComponent<UISpriteAnimation>();
 		
 		switch(BirdMaker )
 		{
@@ -167,7 +169,7 @@ public class BirdItem : MonoBehaviour
 		case BirdsMaker.Light:
 			m_SpriteMaker.enabled = true;
 			m_SpriteMaker.spriteName = "Bird_Light (1)";
-			UISpriteAnimation a0 = m_SpriteMaker.gameObject.AddComponent<UISpriteAnimation>();
+			UISpriteAnimation a0 = anim!=null ? anim : m_SpriteMaker.gameObject.AddComponent<UISpriteAnimation>();
 			a0.framesPerSecond = 12;
 			a0.namePrefix = "Bird_Light ";
 			break;
@@ -175,7 +177,7 @@ public class BirdItem : MonoBehaviour
 		case BirdsMaker.Fire:
 			m_SpriteMaker.enabled = true;
 			m_SpriteMaker.spriteName = "Bird_Fire (1)";
-			UISpriteAnimation a1 = m_SpriteMaker.gameObject.AddComponent<UISpriteAnimation>();
+			UISpriteAnimation a1 = anim!=null ? anim : m_SpriteMaker.gameObject.AddComponent<UISpriteAnimation>();
 			a1.framesPerSecond = 12;
 			a1.namePrefix = "Bird_Fire";
 			
@@ -184,7 +186,7 @@ public class BirdItem : MonoBehaviour
 		case BirdsMaker.Lightning:
 			m_SpriteMaker.enabled = true;
 			m_SpriteMaker.spriteName = "Bird_Lightning (1)";
-			UISpriteAnimation a2 = m_SpriteMaker.gameObject.AddComponent<UISpriteAnimation>();
+			UISpriteAnimation a2 = anim!=null ? anim : m_SpriteMaker.gameObject.AddComponent<UISpriteAnimation>();
 			a2.framesPerSecond = 12;
 			a2.namePrefix = "Bird_Lightning ";
 			
@@ -193,7 +195,7 @@ public class BirdItem : MonoBehaviour
 		case BirdsMaker.Whirlwind:
 			m_SpriteMaker.enabled = true;
 			m_SpriteMaker.spriteName = "Bird_Whirlwind (1)";
-			UISpriteAnimation a3 = m_SpriteMaker.gameObject.AddComponent<UISpriteAnimation>();
+			UISpriteAnimation a3 = anim!=null ? anim : m_SpriteMaker.gameObject.AddComponent<UISpriteAnimation>();
 			a3.framesPerSecond = 12;
 			a3.namePrefix = "Bird_Whirlwind";
 			

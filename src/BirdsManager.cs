@@ -57,9 +57,9 @@ public class BirdsManager : MonoBehaviour {
 					{
 						Vector3 vec1 = own.Value.transform.localPosition;
 						m_GameManager.m_EffectShow.ShowBirdNormal(vec1);
+						DeleteBird(own.Value.Index);
+						DeleteAroundIce(own.Value.Index);						
 					}
-					DeleteBird(own.Value.Index);
-					DeleteAroundIce(own.Value.Index);						
 				}
 				
 				// A Whirlwind inside this group switched the state to ClearScreen, so every other
@@ -67,7 +67,6 @@ public class BirdsManager : MonoBehaviour {
 				if(m_GameManager.GameState==GameState.ClearScreen)
 				{
 					m_BirdArrayList.Clear();
-					break;
 				}
 				else
 				{
@@ -614,9 +613,8 @@ public class BirdsManager : MonoBehaviour {
 					m_GameManager.m_EffectShow.ShowBirdBomb(m_BirdList[_index].gameObject.transform.localPosition);
 					Destroy(m_BirdList[_index].gameObject);
 					m_BirdList.Remove(_index);
-					// As with Fire, the 3x3 area is centred on the bottom cell of the bomb's
-					// column.
-					List<int> li = CheckAroundIndex9(_index%m_Row, m_Row, m_Col);
+					// The 3x3 area is centred on the bomb's own cell.
+					List<int> li = CheckAroundIndex9(_index, m_Row, m_Col);
 					foreach(int i in li)
 					{
 						DeleteBird(i);

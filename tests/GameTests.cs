@@ -114,21 +114,19 @@ public class IceTests
     }
 
     [Fact]
-    public void BombIceClearsTheBottomOfItsColumnAndTheTilesAboveFallInOrder()
+    public void BombIceClearsTheCellsAroundIt()
     {
-        GameManager game = Play.Board(test: cells => Column(cells, 4, BirdsMaker.Bomb) >= 0, rows: 5);
+        GameManager game = Play.Board(test: cells => Column(cells, 3, BirdsMaker.Bomb) >= 0, rows: 4);
         Dictionary<int, BirdItem> cells = Play.Cells(game);
-        int column = Column(cells, 4, BirdsMaker.Bomb);
+        int column = Column(cells, 3, BirdsMaker.Bomb);
         Play.Drop(game, Play.A, column, column);
         Play.Drop(game, Play.A, column);
         Play.Run(1f);
         for (int c = System.Math.Max(column - 1, 0); c <= System.Math.Min(column + 1, 5); c++)
         {
-            Assert.True(cells[c] == null && cells[6 + c] == null);
-            Assert.True(cells[12 + c].Index < cells[18 + c].Index);
+            Assert.True(cells[12 + c] == null && cells[18 + c] == null);
+            Assert.True(cells[c] != null && cells[6 + c] != null);
         }
-        int other = column < 3 ? 5 : 0;
-        Assert.True(cells[other] != null && cells[6 + other] != null);
     }
 }
 

@@ -80,10 +80,36 @@ public class RuleTests
         GameManager game = Play.Board();
         Play.Group(game, 7);
         Play.Run(0.6f);
-        Dictionary<int, BirdItem> before = Trigger(game, Play.Power(game));
+        int whirlwind = Play.Power(game);
+        // A marker tile elsewhere is marked again as the board flies: it keeps one animation.
+        UISprite marker = Play.Cells(game)[0].m_SpriteMaker;
+        Play.Cells(game)[0].SetMaker(BirdsMaker.Light, 1);
+        long score = game.m_ScoreItem.Score;
+        Dictionary<int, BirdItem> before = Trigger(game, whirlwind);
+        Assert.Single(marker.GetComponentsInChildren<UISpriteAnimation>());
+        Assert.True(game.m_ScoreItem.Score >= score + 480);
         Play.Run(1.5f);
         Assert.All(before.Values, bird => Assert.True(bird == null));
         Assert.Equal("第 2 关", Play.Text("Label Level"));
+    }
+
+    [Fact]
+    public void APendingGroupSparesATileThatFellIntoACellItLost()
+    {
+        GameManager game = Play.Board(test: cells => cells[2 * 6 + 2].BirdType != BirdsType.BirdsIce);
+        Play.Group(game, 6);
+        Play.Run(0.6f);
+        // Two more on the Lightning, then a group of three on its level that it clears first.
+        BirdItem above = Play.Cells(game)[4 * 6 + 4];
+        int lightning = Play.Power(game);
+        foreach (int column in new[] { lightning % 6, lightning % 6, 5, 5 })
+        {
+            game.m_BirdReadyList[0].SetType(column == 5 ? Play.C : Play.A);
+            Scenes.Tap(column);
+        }
+        Play.Run(2f);
+        Assert.True(above != null);
+        Assert.Equal(3 * 6 + 4, above.Index);
     }
 
     [Fact]
