@@ -82,11 +82,11 @@ public class RuleTests
         Play.Run(0.6f);
         int whirlwind = Play.Power(game);
         // A marker tile elsewhere is marked again as the board flies: it keeps one animation.
-        UISprite marker = Play.Cells(game)[0].m_SpriteMaker;
-        Play.Cells(game)[0].SetMaker(BirdsMaker.Light, 1);
+        BirdItem marked = Play.Cells(game)[0];
+        marked.SetMaker(BirdsMaker.Light, 1);
         long score = game.m_ScoreItem.Score;
         Dictionary<int, BirdItem> before = Trigger(game, whirlwind);
-        Assert.Single(marker.GetComponentsInChildren<UISpriteAnimation>());
+        Assert.Single(marked.m_SpriteMaker.GetComponentsInChildren<UISpriteAnimation>());
         Assert.True(game.m_ScoreItem.Score >= score + 480);
         Play.Run(1.5f);
         Assert.All(before.Values, bird => Assert.True(bird == null));
