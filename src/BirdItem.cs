@@ -266,7 +266,6 @@ public class BirdItem : MonoBehaviour
 	{
 		m_SpriteMaker.enabled = false;	
 		m_BirdManager = _mgr;
-		BirdType = _type;
 		m_Index = _index;
 		SetType(_type);
 		
@@ -287,7 +286,7 @@ public class BirdItem : MonoBehaviour
 	public void SetVibration()
 	{
 		BirdState = BirdsState.Vibration;
-		m_SpriteItem.transform.localPosition = Vector3.left*1;
+		m_SpriteItem.transform.localPosition = Vector3.left;
 		TweenPosition ta = TweenPosition.Begin(m_SpriteItem.gameObject,0.05f, Vector3.right*2);
 		ta.style = UITweener.Style.PingPong;
 	}

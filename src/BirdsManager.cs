@@ -55,8 +55,7 @@ public class BirdsManager : MonoBehaviour {
 					
 					if(own.Value!=null)
 					{
-						Vector3 vec1 = own.Value.transform.localPosition;
-						m_GameManager.m_EffectShow.ShowBirdNormal(vec1);
+						m_GameManager.m_EffectShow.ShowBirdNormal(own.Value.transform.localPosition);
 						DeleteBird(own.Value.Index);
 						DeleteAroundIce(own.Value.Index);						
 					}
@@ -304,7 +303,6 @@ public class BirdsManager : MonoBehaviour {
 					m_GameManager.m_EffectShow.ShowBirdBomb(m_BirdList[_index].transform.localPosition);
 				}
 				
-				List<int> li0 = new List<int>();
 				// Fire clears its own column from this cell down to the bottom level.
 				for(int i=_index;i>=0;i-=m_Row)
 				{
@@ -312,7 +310,7 @@ public class BirdsManager : MonoBehaviour {
 				}
 				
 				///删除周围的
-				li0 = CheckAroundIndex9(_index%m_Row, m_Row, m_Col);
+				List<int> li0 = CheckAroundIndex9(_index%m_Row, m_Row, m_Col);
 				
 				foreach( int j in li0)
 				{
@@ -530,8 +528,8 @@ public class BirdsManager : MonoBehaviour {
 		                {
 		                    if (GameManager.GameLevel <= 5)  ncr.SetMaker(BirdsMaker.Normal, 1);
 		                    if (GameManager.GameLevel > 5 && GameManager.GameLevel <= 15) ncr.SetMaker(BirdsMaker.Normal, 2);
-		                    if (GameManager.GameLevel > 15 && GameManager.GameLevel <= 25) ncr.SetMaker(BirdsMaker.Normal, UnityEngine.Random.Range(2, 4));
-		                    if (GameManager.GameLevel > 25) ncr.SetMaker(BirdsMaker.Normal, UnityEngine.Random.Range(2, 5));
+		                    if (GameManager.GameLevel > 15 && GameManager.GameLevel <= 25) ncr.SetMaker(BirdsMaker.Normal, Random.Range(2, 4));
+		                    if (GameManager.GameLevel > 25) ncr.SetMaker(BirdsMaker.Normal, Random.Range(2, 5));
 		                }
 		                else ncr.SetMaker(BirdsMaker.Normal, 1);
 		                break;

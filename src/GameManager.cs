@@ -190,9 +190,7 @@ public class GameManager : MonoBehaviour {
                 // The shared list gets the new score; it is sorted by score descending and only
                 // the top 5 are written back as "level,score" under keys top1 to top5.
                 TopPanel.tops.Add(top);
-                IEnumerable<Top> result = null;
-                result = TopPanel.tops.OrderByDescending(items => items.Score);
-                List<Top> newTops = result.ToList().Take(5).ToList();
+                List<Top> newTops = TopPanel.tops.OrderByDescending(items => items.Score).Take(5).ToList();
                 Debug.Log(newTops.Count);
                 for (int i = 0; i < newTops.Count; i++ )
                 {

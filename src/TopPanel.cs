@@ -21,9 +21,7 @@ public class TopPanel : MonoBehaviour {
             top.Score = int.Parse(s[1]);
             tops.Add(top);
         }
-        IEnumerable<Top> result = null; // A simple LINQ
-        result = tops.OrderByDescending(items => items.Score);
-        tops = result.ToList();
+        tops = tops.OrderByDescending(items => items.Score).ToList();
 	}
 	
 	// Update is called once per frame
