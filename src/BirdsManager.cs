@@ -112,10 +112,10 @@ public class BirdsManager : MonoBehaviour {
 		if(index>=0)
 		{
 			GameObject  go = NGUITools.AddChild(m_BoxRoot.gameObject,m_BirdPrefab);
-			BirdItem ncr = go.GetComponent<BirdItem>();
-			ncr.Install(this, index, m_GameManager.ChangeNextReadyBird(),m_Row, m_Col, m_BoxWidth, 0.1f);
-			ncr.SetMaker(BirdsMaker.Normal, 1);
-			m_BirdList.Add(index,ncr);
+			BirdItem newBird = go.GetComponent<BirdItem>();
+			newBird.Install(this, index, m_GameManager.ChangeNextReadyBird(),m_Row, m_Col, m_BoxWidth, 0.1f);
+			newBird.SetMaker(BirdsMaker.Normal, 1);
+			m_BirdList.Add(index,newBird);
 			
 			m_EffectShow.PlayEffectSound(EffectShow.effcetSound.add);
 		}
@@ -130,23 +130,23 @@ public class BirdsManager : MonoBehaviour {
 		if(_del_count>3 && !m_BirdList.ContainsKey(_index))
 		{
 		GameObject  go = NGUITools.AddChild(m_BoxRoot.gameObject,m_BirdPrefab);
-		BirdItem ncr = go.GetComponent<BirdItem>();
-		m_BirdList.Add(_index, ncr);
-		ncr.InstallSpecial(this, _index, _type, m_Row, m_Col, m_BoxWidth, 0.01f);
+		BirdItem newBird = go.GetComponent<BirdItem>();
+		m_BirdList.Add(_index, newBird);
+		newBird.InstallSpecial(this, _index, _type, m_Row, m_Col, m_BoxWidth, 0.01f);
 
 		switch(_del_count)
 		{
 			case 4:
-				ncr.SetMaker(BirdsMaker.Light,1);
+				newBird.SetMaker(BirdsMaker.Light,1);
 				break;
 			case 5:
-				ncr.SetMaker(BirdsMaker.Fire,1);
+				newBird.SetMaker(BirdsMaker.Fire,1);
 				break;
 			case 6:
-				ncr.SetMaker(BirdsMaker.Lightning,1);
+				newBird.SetMaker(BirdsMaker.Lightning,1);
 				break;
 			default:
-				ncr.SetMaker(BirdsMaker.Whirlwind,1);
+				newBird.SetMaker(BirdsMaker.Whirlwind,1);
 				break;
 		}
 		}
@@ -182,17 +182,17 @@ public class BirdsManager : MonoBehaviour {
 			}
 			else
 			{
-				bool b0 = false;
+				bool merged = false;
 				foreach( BirdsArray ba in m_BirdArrayList )
 				{
 					 if(ba.ResetArray(deleteList))
 					 {
-						b0 = true;
+						merged = true;
 						break;
 					 }
 				}
 				
-				if(!b0)
+				if(!merged)
 				{
 					BirdsArray ba = new BirdsArray();
 					ba.Install(deleteList,Time.time);
@@ -484,10 +484,10 @@ public class BirdsManager : MonoBehaviour {
 		m_BirdList.Clear();
 		
 		int add_count = _col*m_Row;
-		foreach(BirdItem cr in li)
+		foreach(BirdItem bird in li)
 		{
-			cr.SortOutIndex(cr.Index+add_count, m_Row, m_Col, m_BoxWidth, 0.15f);
-			m_BirdList.Add(cr.Index,cr);
+			bird.SortOutIndex(bird.Index+add_count, m_Row, m_Col, m_BoxWidth, 0.15f);
+			m_BirdList.Add(bird.Index,bird);
 		}
 		
 		int j = 0;
@@ -503,11 +503,11 @@ public class BirdsManager : MonoBehaviour {
 				rand = Random.Range(0,m_GameManager.BirdTypeCount);
 			}
 			
-			BirdItem ncr = go.GetComponent<BirdItem>();
-			ncr.InstallInBottom(this, i0, j, GameManager.IntToBirdsType( rand ), m_Row, m_Col, m_BoxWidth, 0.2f);
+			BirdItem newBird = go.GetComponent<BirdItem>();
+			newBird.InstallInBottom(this, i0, j, GameManager.IntToBirdsType( rand ), m_Row, m_Col, m_BoxWidth, 0.2f);
 			if(rand>=0)
 			{
-				ncr.SetMaker(BirdsMaker.Normal, 1);
+				newBird.SetMaker(BirdsMaker.Normal, 1);
 			}
 			else
 			{
@@ -518,25 +518,25 @@ public class BirdsManager : MonoBehaviour {
 				switch(sr)
 				{
 				case 0:
-					ncr.SetMaker(BirdsMaker.Timer,1);
+					newBird.SetMaker(BirdsMaker.Timer,1);
 					break;
 				case 1:
-					ncr.SetMaker(BirdsMaker.Bomb,1);
+					newBird.SetMaker(BirdsMaker.Bomb,1);
 					break;
 				default:
 		                if (Random.Range(0, 6) == 0)
 		                {
-		                    if (GameManager.GameLevel <= 5)  ncr.SetMaker(BirdsMaker.Normal, 1);
-		                    if (GameManager.GameLevel > 5 && GameManager.GameLevel <= 15) ncr.SetMaker(BirdsMaker.Normal, 2);
-		                    if (GameManager.GameLevel > 15 && GameManager.GameLevel <= 25) ncr.SetMaker(BirdsMaker.Normal, Random.Range(2, 4));
-		                    if (GameManager.GameLevel > 25) ncr.SetMaker(BirdsMaker.Normal, Random.Range(2, 5));
+		                    if (GameManager.GameLevel <= 5)  newBird.SetMaker(BirdsMaker.Normal, 1);
+		                    if (GameManager.GameLevel > 5 && GameManager.GameLevel <= 15) newBird.SetMaker(BirdsMaker.Normal, 2);
+		                    if (GameManager.GameLevel > 15 && GameManager.GameLevel <= 25) newBird.SetMaker(BirdsMaker.Normal, Random.Range(2, 4));
+		                    if (GameManager.GameLevel > 25) newBird.SetMaker(BirdsMaker.Normal, Random.Range(2, 5));
 		                }
-		                else ncr.SetMaker(BirdsMaker.Normal, 1);
+		                else newBird.SetMaker(BirdsMaker.Normal, 1);
 		                break;
 				}
 			}
 			
-			m_BirdList.Add(ncr.Index,ncr);
+			m_BirdList.Add(newBird.Index,newBird);
 			j++;
 		}
 		

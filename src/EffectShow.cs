@@ -131,7 +131,7 @@ public class EffectShow : MonoBehaviour {
         animation.namePrefix = "Effect_Bomb";
         PlayEffectSound(effcetSound.bomb);
     }
-    public void ShowBirdFire(Vector3 _position,Vector3 _obj,int _height)
+    public void ShowBirdFire(Vector3 _position,Vector3 _target,int _height)
     {
         GameObject obj = NGUITools.AddChild(gameObject, m_EffectDelete);
         obj.transform.localPosition = _position + Vector3.back * 100f;
@@ -144,7 +144,7 @@ public class EffectShow : MonoBehaviour {
         UISpriteAnimation animation = obj.AddComponent<UISpriteAnimation>();
         animation.framesPerSecond = 24;
         animation.namePrefix = "Effect_Fire";
-        TweenPosition move = TweenPosition.Begin(obj, 0.081f * _height, _obj);
+        TweenPosition move = TweenPosition.Begin(obj, 0.081f * _height, _target);
         move.eventReceiver = gameObject;
         move.callWhenFinished = "FireEffectFinished";
         PlayEffectSound(effcetSound.fire);

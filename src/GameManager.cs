@@ -136,8 +136,8 @@ public class GameManager : MonoBehaviour {
                 }
                 // With no ice left, refill more rows on small boards and at higher levels;
                 // otherwise add 2 rows.
-                int notIceCount = m_BirdsManager.BirdsIceUpCount();
-                if (notIceCount == 0)
+                int iceCount = m_BirdsManager.BirdsIceUpCount();
+                if (iceCount == 0)
                 {
                     if (m_BirdsManager.BirdsCount() <= 5)
                     {

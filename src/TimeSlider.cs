@@ -17,9 +17,9 @@ public class TimeSlider : MonoBehaviour
         set
         {
             m_CurrTime = value;
-            int _CurrTime = (int)m_CurrTime;
-            int minute = _CurrTime / 60;
-            int second = _CurrTime % 60;
+            int totalSeconds = (int)m_CurrTime;
+            int minute = totalSeconds / 60;
+            int second = totalSeconds % 60;
             m_LabelTime.text = string.Format("{0}:{1:D2}", minute, second);
             // The fill runs from 0.1 to 0.95 of the bar, scaled by a maximum no lower than 60 s:
             // 30 s left of a 60 s maximum gives 0.525.
